@@ -1,0 +1,12 @@
+namespace VelveZo.Models
+{
+    class WorkSetMetaData
+    {
+        #region Constructors
+        public WorkSetMetaData()
+        {
+        }
+        #endregion
+
+    }
+}
