@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace RenvaBex
+{
+    public partial class App : Application
+    {
+    }
+}

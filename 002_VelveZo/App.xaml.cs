@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace VelveZo
+{
+    public partial class App : Application
+    {
+    }
+}
