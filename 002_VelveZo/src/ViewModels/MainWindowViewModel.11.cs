@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Media;
 using VelveZo.Models;
 using SimpleImpersonation;
-using static VelveZo.Globals.GlobalConstants;
 using static VelveZo.Globals.GlobalMethods;
 using static VelveZo.Globals.GlobalVars;
 using ODOTPWWrappers;

@@ -17,7 +17,7 @@ using VelveZo.Views;
 using ODOTPWWrappers;
 using SimpleImpersonation;
 using System.Windows.Media;
-using ODOTPWWrappers.PWConstants;
+using static ODOTPWWrappers.PWConstants;
 using ODOTPWWrappers.Models;
 using static ODOTPWWrappers.PWWrappers;
 

@@ -1,4 +1,3 @@
-using Bentley.ProjectWise.CreateWorkset.Interop;
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -7,7 +6,6 @@ using VelveZo.Globals;using VelveZo.Models;
 using System.Collections.ObjectModel;
 using System.IdentityModel.Claims;
 using System.Windows.Media;
-using VelveZo.Controllers;
 using System.Diagnostics;
 using System.Windows.Media.Media3D;
 using System.Security.Cryptography;
@@ -728,11 +726,11 @@ namespace VelveZo.ViewModels
         }
         public bool isODOTInternal
         {
-            get { return GlobalVars.isODOTInteral; }
+            get { return GlobalVars.isNORVERIOInteral; }
         }
         public bool isODOTAdmin
         {
-            get { return GlobalVars.isODOTAdmin; }
+            get { return GlobalVars.isNORVERIOAdmin; }
         }
 
         /// <summary>

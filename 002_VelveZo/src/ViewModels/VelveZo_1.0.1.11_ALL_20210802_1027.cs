@@ -6,6 +6,7 @@ using System.Windows;
 using VelveZo.Globals;
 using VelveZo.Models;
 using SimpleImpersonation;
+using ODOTPWWrappers;
 
 namespace VelveZo.ViewModels
 {
@@ -156,7 +157,7 @@ namespace VelveZo.ViewModels
 
                     // With no matching row, an empty list is passed here and the result depends on
                     // how SetRichProjectProperties treats an empty set.
-                    if ( PWWrapper.SetRichProjectProperties( PIDFolderID, propertySet ) )
+                    if ( PWWrappers.SetRichProjectProperties( PIDFolderID, propertySet ) )
                     {
                         return true;
                     }
