@@ -78,9 +78,9 @@ namespace VelveZo.Globals
             {
                 string credFile = "";
                 
-                if (GlobalVars.isODOTAdmin)
+                if (GlobalVars.isNORVERIOAdmin)
                 {
-                    int folderID = PWWrappers.aaApi_GetProjectIdByNamePath(GlobalVars.IxletecDOTPWCredentialsLocation);
+                    int folderID = PWWrappers.aaApi_GetProjectIdByNamePath(GlobalVars.NorleLorPWCredentialsLocation);
                     if (folderID > 0)
                     {
                         int docCount = PWWrappers.aaApi_SelectDocumentsByProjectId(folderID);
@@ -89,7 +89,7 @@ namespace VelveZo.Globals
                             for (int i = 0; i <= docCount - 1; i++)
                             {
                                 string currentDocFileName = PWWrappers.aaApi_GetDocumentStringProperty(21, i); // 21 being the filename of doc;
-                                if (currentDocFileName.ToUpper() == GlobalVars.IxletecDOTCredentialScriptFileName.ToUpper())
+                                if (currentDocFileName.ToUpper() == GlobalVars.NorleLorCredentialScriptFileName.ToUpper())
                                 {
                                     int IxletecDOTCredentialScriptDocNum = PWWrappers.aaApi_GetDocumentNumericProperty(1, i); //1 being its document id
                                     StringBuilder sb = new StringBuilder(1024);
@@ -108,7 +108,7 @@ namespace VelveZo.Globals
                 else
                 {
                     StringBuilder sb2 = new StringBuilder(1024);
-                    bool result = PWWrappers.aaApi_GUIDCopyOutDocument(ref GlobalVars.IxletecDOTPWDefaultCredentialScriptGUID, null, sb2, 1024);
+                    bool result = PWWrappers.aaApi_GUIDCopyOutDocument(ref GlobalVars.NorleLorPWDefaultCredentialScriptGUID, null, sb2, 1024);
                     if (result)
                     {
                         credFile = sb2.ToString();
@@ -164,9 +164,9 @@ namespace VelveZo.Globals
             {
                 string credFile = "";
 
-                if (GlobalVars.isODOTAdmin)
+                if (GlobalVars.isNORVERIOAdmin)
                 {
-                    int folderID = PWWrappers.aaApi_GetProjectIdByNamePath(GlobalVars.IxletecDOTPWCredentialsLocation);
+                    int folderID = PWWrappers.aaApi_GetProjectIdByNamePath(GlobalVars.NorleLorPWCredentialsLocation);
                     if (folderID > 0)
                     {
                         int docCount = PWWrappers.aaApi_SelectDocumentsByProjectId(folderID);
@@ -175,7 +175,7 @@ namespace VelveZo.Globals
                             for (int i = 0; i <= docCount - 1; i++)
                             {
                                 string currentDocFileName = PWWrappers.aaApi_GetDocumentStringProperty(21, i); // 21 being the filename of doc;
-                                if (currentDocFileName.ToUpper() == GlobalVars.IxletecDOTCredentialIMSFileName.ToUpper())
+                                if (currentDocFileName.ToUpper() == GlobalVars.NorleLorCredentialIMSFileName.ToUpper())
                                 {
                                     int IxletecDOTCredentialIMSDocNum = PWWrappers.aaApi_GetDocumentNumericProperty(1, i); //1 being its document id
                                     StringBuilder sb = new StringBuilder(1024);
@@ -194,7 +194,7 @@ namespace VelveZo.Globals
                 else
                 {
                     StringBuilder sb2 = new StringBuilder(1024);
-                    bool result = PWWrappers.aaApi_GUIDCopyOutDocument(ref GlobalVars.IxletecDOTPWDefaultCredentialIMSGUID, null, sb2, 1024);
+                    bool result = PWWrappers.aaApi_GUIDCopyOutDocument(ref GlobalVars.NorleLorPWDefaultCredentialIMSGUID, null, sb2, 1024);
                     if (result)
                     {
                         credFile = sb2.ToString();
@@ -732,7 +732,7 @@ namespace VelveZo.Globals
 
             return connectedUsers;
         }
-        public static List<connectedUser> RemoveDuplicateUsers(List<connectedUser> users)
+        public static List<connectedUser> RemoveDuplicateUsers(this List<connectedUser> users)
         {
             if (users.Count > 1)
             {

@@ -1,7 +1,8 @@
 namespace VelveZo.Models
 {
     /// <summary>
-    /// Where a workset template comes from; Unknown covers any other source.
+    /// Where a workset template comes from; Unknown covers any other source, and NotSpecified a
+    /// .cfg that names none.
     /// </summary>
     public enum worksetTemplateSources
     {
@@ -9,5 +10,6 @@ namespace VelveZo.Models
         WorkAreaTemplate,
         LocalTemplate,
         Unknown,
+        NotSpecified,
     }
 }

@@ -23,12 +23,6 @@ namespace VelveZo.ViewModels
 
         public string workSetLocation { get; set; }
 
-        public bool isNonPID { get; set; }
-
-        public string PID { get; set; }
-
-        public string WorkSetName { get; set; }
-
         #endregion Properties
 
         //Copys the contract folders of the template WorkSet to the new WorkSet creation name

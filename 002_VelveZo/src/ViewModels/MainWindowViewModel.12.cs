@@ -10,8 +10,6 @@ using ODOTPWWrappers;
 using VelveZo.Globals;
 using VelveZo.Models;
 using VelveZo.Models.ConnectedProjectClasses;
-using VelveZo.Models.SOLRIMEX_Api;
-using VelveZo.Models.SOLRIMEX_Api.Classes;
 
 namespace VelveZo.ViewModels
 {
@@ -83,7 +81,7 @@ namespace VelveZo.ViewModels
                         Logger newlog;
                         // The token request only runs if the stored credentials can be read;
                         // otherwise the failure is logged and no project is attempted.
-                        if (GlobalMethods.getOhioIMSTokenCredentials(out url, out credentialValue, out newlog))
+                        if (GlobalMethods.getIxletecIMSTokenCredentials(out url, out credentialValue, out newlog))
                         {
                             string ohiotoken;
                             string Message;
@@ -237,7 +235,7 @@ namespace VelveZo.ViewModels
                             // The sub-template folder is expected directly under the template work
                             // area, for example a template path of Templates\WA gives
                             // Templates\WA\SOLRIMEX_SubTemplate_ProjAdmin.
-                            string ProjAdminSubTemplatePath = locationpath.ToString() + @"\OHDOT_SubTemplate_ProjAdmin";
+                            string ProjAdminSubTemplatePath = locationpath.ToString() + @"\SOLRIMEX_SubTemplate_ProjAdmin";
 
                             int projadminSubTempID = ODOTPWWrappers.PWWrappers.aaApi_GetProjectIdByNamePath(
                                 ProjAdminSubTemplatePath);
@@ -269,7 +267,7 @@ namespace VelveZo.ViewModels
                                         Colors.White);
 
                                     //Rename new folder to 010-ProjAdmin
-                                    int newprojamin = ODOTPWWrappers.PWWrappers.aaApi_GetProjectIdByNamePath(ProjPath + @"\OHDOT_SubTemplate_ProjAdmin");
+                                    int newprojamin = ODOTPWWrappers.PWWrappers.aaApi_GetProjectIdByNamePath(ProjPath + @"\SOLRIMEX_SubTemplate_ProjAdmin");
                                     // The copy keeps the template's folder name, so the new folder
                                     // is found under the work set by that name and then renamed; a
                                     // leftover folder with that name from an earlier run would be

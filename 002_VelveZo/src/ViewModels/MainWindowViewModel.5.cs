@@ -28,7 +28,7 @@ namespace VelveZo.ViewModels
     {
         /// <summary>
         /// Lists the engineering folders directly under the repository folder WorkSetFolderID, with
-        /// their structure subfolders and, when GlobalVars.isODOTInteral and GlobalVars.isOHDOTDS
+        /// their structure subfolders and, when GlobalVars.isNORVERIOInteral and GlobalVars.isOHDOTDS
         /// are both set, the member access taken from the project's Roadway\Basemaps folder. Any
         /// exception ends the scan quietly, and the folders gathered up to that point are still
         /// returned.
@@ -413,7 +413,7 @@ namespace VelveZo.ViewModels
                                         // folder suffix.
                                         External selectedExternal = null;
                                         var tempExternalList = new ObservableCollection<External>();
-                                        if(GlobalVars.isODOTInteral && GlobalVars.isOHDOTDS)
+                                        if(GlobalVars.isNORVERIOInteral && GlobalVars.isOHDOTDS)
                                         {
                                             var extlist = getexternalsfromProj(mainFolderPwID);
                                             if (extlist.Count <= 0)
@@ -442,7 +442,7 @@ namespace VelveZo.ViewModels
                                         // Member access is built only under the same two flags.
                                         // Otherwise MembersAccess stays an empty list and
                                         // canEditAccess follows selectedExternal alone.
-                                        if (GlobalVars.isODOTInteral && GlobalVars.isOHDOTDS)
+                                        if (GlobalVars.isNORVERIOInteral && GlobalVars.isOHDOTDS)
                                         {
                                             var folderNamePath = new StringBuilder(1024);
                                             var pPathDelimeter = '\\';

@@ -28,7 +28,7 @@ namespace VelveZo.ViewModels
                     List<External> updateexternalListforEngFold = new List<External>();//list of external to modify at EngFolder
                     foreach (var ext in externalList)//add items to respective lists for actions to perform later depending on external action
                     {
-                        if (ext.status == externStatus.New || ext.status == externStatus.Current)
+                        if (ext.status == externStatus.Add || ext.status == externStatus.Current)
                         {
                             updateexternalList.Add(ext);
                             updateexternalListforEngFold.Add(ext);

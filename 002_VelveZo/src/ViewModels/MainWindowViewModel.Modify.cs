@@ -547,7 +547,7 @@ namespace VelveZo.ViewModels
 
                                     var pwMembers = new ObservableCollection<External>();
 
-                                    if (GlobalVars.isODOTInteral && GlobalVars.isOHDOTDS)
+                                    if (GlobalVars.isNORVERIOInteral && GlobalVars.isOHDOTDS)
                                     {
                                         var memberaccessesList = getexternalsfromProj(pwid);
                                         if (memberaccessesList.Count > 0)

@@ -1,7 +1,5 @@
-using ConnectedProjectAdapter;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using ODOTPWWrappers.PWConnectedProject;
 using System;
 using System.Linq;
 using System.Net.Http;
