@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.IO;
@@ -8,6 +9,8 @@ using System.Runtime.CompilerServices;
 using System.Windows.Media;
 using Application = System.Windows.Application;
 using MessageBox = System.Windows.MessageBox;
+using VelveZo.Globals;
+using VelveZo.Models;
 
 namespace VelveZo.ViewModels
 {
@@ -15,13 +18,76 @@ namespace VelveZo.ViewModels
     {
         #region Properties
 
-        public string workSpaceLocation { get; set; }
+        private string _workSpaceLocation;
+        private ObservableCollection<Models.WorkSetTemplate> _workSetTemplates;
+        private int _selectedWorkSetIndex;
+        private string _workSetLocation;
 
-        public ObservableCollection<Models.WorkSetTemplate> workSetTemplates { get; set; }
+        /// <summary>
+        /// Choosing a WorkSpace reads its settings file, then validates it, which lists its
+        /// templates, template sources and coordinate systems; the settings give the CFG and
+        /// WorkSet locations.
+        /// </summary>
+        public string workSpaceLocation
+        {
+            get { return _workSpaceLocation; }
+            set
+            {
+                _workSpaceLocation = value;
+                OnPropertyChanged("workSpaceLocation");
 
-        public int selectedWorkSetIndex { get; set; }
+                Logger log;
+                getWorkSpaceSettings(value, out log);
+                _log.Add(log);
+                bool valid = isWorkSpaceLocationValid(value, out log);
+                _log.Add(log);
 
-        public string workSetLocation { get; set; }
+                // The settings' locations, if any, with the trailing backslash the workers append to.
+                if (GlobalVars.workSetCFGsLoc != "")
+                {
+                    workSetCFGsLocation = GlobalVars.workSetCFGsLoc.TrimEnd('\\') + "\\";
+                }
+                if (GlobalVars.workSetLoc != "")
+                {
+                    workSetLocation = GlobalVars.workSetLoc.TrimEnd('\\') + "\\";
+                }
+                Models.WorkSetTemplate defaultTemplate = workSetTemplates.FirstOrDefault(x => x.folderName.ToUpper() == GlobalVars.workSetTemplateName.ToUpper());
+                selectedWorkSetIndex = defaultTemplate == null ? 0 : workSetTemplates.IndexOf(defaultTemplate);
+                // Re-running the units setter points GCSs at the reloaded list and selects its first entry.
+                isSurvFt = isSurvFt;
+
+                if (isProjectWise && GlobalVars.isOHDOTDS)
+                {
+                    List<string> existing;
+                    string failure;
+                    if (!getOHDOTPWExistingPIDs(out existing, out failure))
+                    {
+                        _log.Add(new Logger { Type = LogTypes.Error, message = failure, BrushColor = Brushes.Red });
+                        isModeCreate = false;
+                    }
+                    _existingPIDS = existing;
+                }
+                workSetBorderBrush = valid ? Brushes.Green : Brushes.Red;
+            }
+        }
+
+        public ObservableCollection<Models.WorkSetTemplate> workSetTemplates
+        {
+            get { return _workSetTemplates; }
+            set { _workSetTemplates = value; OnPropertyChanged("workSetTemplates"); }
+        }
+
+        public int selectedWorkSetIndex
+        {
+            get { return _selectedWorkSetIndex; }
+            set { _selectedWorkSetIndex = value; OnPropertyChanged("selectedWorkSetIndex"); }
+        }
+
+        public string workSetLocation
+        {
+            get { return _workSetLocation; }
+            set { _workSetLocation = value; OnPropertyChanged("workSetLocation"); }
+        }
 
         #endregion Properties
 

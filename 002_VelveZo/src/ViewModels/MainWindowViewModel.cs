@@ -964,14 +964,14 @@ namespace VelveZo.ViewModels
             {
                 External retMember = null;
 
-                var v = new AddExternalFolder(this);
+                var v = new CreateExternal(this);
                 v.ShowDialog();
 
                 // This is the same flow as the shared-access dialog, but for adding an external
                 // folder. Only a true dialog result passes the selected member through.
                 if (v.DialogResult.Value)
                 {
-                    retMember = v._AddExternalFolderViewModel.selMember;
+                    retMember = v._CreateExternalViewModel.selMember;
                 }
 
                 if (retMember == null)

@@ -21,6 +21,11 @@ namespace VelveZo.Views
             
         }
 
+        public CreateExternal(MainWindowViewModel cur_mainWindowViewModel) : this()
+        {
+            _CreateExternalViewModel.setMainWindowViewModel(cur_mainWindowViewModel);
+        }
+
         private void BtnCreate_Click(object sender, RoutedEventArgs e)
         {
 

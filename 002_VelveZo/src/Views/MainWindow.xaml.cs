@@ -291,8 +291,8 @@ namespace VelveZo.Views
 
             FrameworkElement elementParent = senderElement.Parent as FrameworkElement;
             // These steps climb from the Remove Structure button to the engineer folder's item.
-            // Parent gives the Border from the inner template, then two visual-tree steps up reach
-            // an element whose DataContext is the EngineerFolder. If the nesting in the engineer
+            // Parent gives the row panel at the root of the inner template, then two visual-tree
+            // steps up reach an element whose DataContext is the EngineerFolder. If the nesting in the engineer
             // or structure DataTemplate changes, the cast will fail or pick the wrong object.
             FrameworkElement elementgrandParent = VisualTreeHelper.GetParent(elementParent) as FrameworkElement;
             FrameworkElement elementgrandParentofParent = VisualTreeHelper.GetParent(elementgrandParent) as FrameworkElement;
@@ -371,7 +371,7 @@ namespace VelveZo.Views
         #region "AddExternal"
         private void BtnAddExternal_Click(object sender, RoutedEventArgs e)
         {
-            var dialog = new AddExternal(_MainWindowViewModel);
+            var dialog = new CreateExternal(_MainWindowViewModel);
             // Setting Owner keeps the modal dialog above this window. ShowDialog blocks until the
             // dialog closes, and the dialog works on the shared view model.
             dialog.Owner = this;
