@@ -619,6 +619,10 @@ namespace VelveZo.ViewModels
                 {
                     return "Select the WorkSet CFG Folder";
                 }
+                if (!isFileOnly && (selectedGCSIndex < 0 || selectedGCSIndex >= GCSs.Count))
+                {
+                    return "Select the GCS";
+                }
                 if (!isPIDValid)
                 {
                     return isNonPID ? "Enter a valid WorkSet Name" : "Enter a valid PID";
