@@ -456,14 +456,11 @@ namespace VelveZo.ViewModels
         /// </summary>
         public bool addSurvFolder()
         {
-            int next = SurveyFolders.Select(x => { int n; return int.TryParse(x.folderprefix, out n) ? n : 300; }).DefaultIfEmpty(299).Max() + 1;
-            if (next > 399)
+            var folder = new SurveyFolder { foldermain = "-Survey" };
+            if (!numberNewFolder(folder, SurveyFolders, 300))
             {
-                _log.Add(new Logger { Type = LogTypes.Error, message = "No more survey folders can be added", BrushColor = Brushes.Red });
                 return false;
             }
-            var folder = new SurveyFolder { folderprefix = next.ToString(), foldermain = "-Survey", allowdelete = true, canChangeSuffix = true, canEditAccess = true };
-            folder.PropertyChanged += folder_PropertyChanged;
             SurveyFolders.Add(folder);
             return true;
         }
@@ -473,15 +470,32 @@ namespace VelveZo.ViewModels
         /// </summary>
         public bool addEngFolder()
         {
-            int next = EngFolders.Select(x => { int n; return int.TryParse(x.folderprefix, out n) ? n : 400; }).DefaultIfEmpty(399).Max() + 1;
-            if (next > 499)
+            var folder = new EngineerFolder { foldermain = "-Engineering" };
+            if (!numberNewFolder(folder, EngFolders, 400))
             {
-                _log.Add(new Logger { Type = LogTypes.Error, message = "No more engineering folders can be added", BrushColor = Brushes.Red });
                 return false;
             }
-            var folder = new EngineerFolder { folderprefix = next.ToString(), foldermain = "-Engineering", allowdelete = true, canChangeSuffix = true, canEditAccess = true };
-            folder.PropertyChanged += folder_PropertyChanged;
             EngFolders.Add(folder);
+            return true;
+        }
+
+        /// <summary>
+        /// Gives a new folder the prefix after the highest of its list, within first to first + 99,
+        /// and leaves its suffix, removal and sharing to the user.
+        /// </summary>
+        private bool numberNewFolder(SurveyFolder folder, IEnumerable<SurveyFolder> folders, int first)
+        {
+            int next = folders.Select(x => { int n; return int.TryParse(x.folderprefix, out n) ? n : first; }).DefaultIfEmpty(first - 1).Max() + 1;
+            if (next > first + 99)
+            {
+                _log.Add(new Logger { Type = LogTypes.Error, message = "No more " + folder.foldermain.TrimStart('-') + " folders can be added", BrushColor = Brushes.Red });
+                return false;
+            }
+            folder.folderprefix = next.ToString();
+            folder.allowdelete = true;
+            folder.canChangeSuffix = true;
+            folder.canEditAccess = true;
+            folder.PropertyChanged += folder_PropertyChanged;
             return true;
         }
 
