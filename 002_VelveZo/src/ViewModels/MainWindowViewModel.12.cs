@@ -394,6 +394,12 @@ namespace VelveZo.ViewModels
 
         private void applyexternalAdminFolderPermissions(int adminFolderID, VelveZo.Models.External curMember)
         {
+            // The member's list gets the rights the WorkSet's own list gets (assignedAccessList):
+            // 4 on the folder, 22 on its documents. An entry it already holds is kept as it is.
+            if (curMember != null)
+            {
+                addAccessList(adminFolderID, curMember.memberID, 4, 22, PWConstants.SubItemAccessFlags.None);
+            }
         }
 
 

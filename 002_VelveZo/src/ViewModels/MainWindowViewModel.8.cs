@@ -154,9 +154,9 @@ namespace VelveZo.ViewModels
                 }
                 PW.aaApi_DmsDataBufferFree(propD);
 
-                // When neither list already held userlistId, the buffers are freed and nothing is
-                // applied. The apply call runs only when at least one existing entry was found.
-                if (found == false && found2 == false)
+                // When both lists already held userlistId, nothing changed: the buffers are freed
+                // and nothing is applied. Otherwise the completed lists are applied.
+                if (found && found2)
                 {
                     Marshal.FreeHGlobal(listPtrToFree);
                     Marshal.FreeHGlobal(listPtrToFreeDoc);
