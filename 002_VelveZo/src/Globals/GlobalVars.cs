@@ -128,7 +128,7 @@ namespace VelveZo.Globals
         public static bool isNonPID = false;
         public static string WorkSetName = "";
         public static string GCSName = "";
-        public static string SOLRIMEXDefaultPWDataSourceName = "";
+        public static string SOLRIMEXDefaultPWDataSourceName = "pwserver.example:SOLRIMEX";
         public static string SOLRIMEXAdminPWUserName = "";
         public static string SOLRIMEXAdminPWPassword = "";
         public static bool gotSOLRIMEXAdminSession = false;

@@ -238,6 +238,7 @@ namespace VelveZo.ViewModels
                                                                     if (PWWrappers.aaApi_ModifyProject(nSurvSubfolder, -1, -1, -1, survfldr.folderName, null))
                                                                     {
                                                                         updateProgressBar(0,"",LogTypes.Message,$"Renamed additional survey folder to {survfldr.folderName}",Colors.White);
+                                                                        survfldr.PWFolderID = nSurvSubfolder;
 
                                                                         //Add template Survey Master if found
                                                                         nRPT = PWWrappers.aaApi_GetProjectIdByNamePath(workSetLocation + worksetName + "\\" + survfldr.folderName + "\\SurveyData\\Reports");
@@ -421,6 +422,7 @@ namespace VelveZo.ViewModels
                                                                     if (PWWrappers.aaApi_ModifyProject(nENGSubfolder, -1, -1, -1, engfldr.folderName, null))
                                                                     {
                                                                         updateProgressBar(0, "", LogTypes.Message, $"Renamed additional Engineering folder to {engfldr.folderName}", Colors.White);
+                                                                        engfldr.PWFolderID = nENGSubfolder;
 
                                                                         // Structures is looked up under the renamed
                                                                         // engineering folder, so structures are added only

@@ -206,6 +206,7 @@ namespace VelveZo.ViewModels
                                                         if (opstatus)
                                                         {
                                                             updateProgressBar(0, "", Models.LogTypes.Message, "Renamed additional survey folder to " + surveyfolder.folderName, Colors.White);
+                                                            surveyfolder.PWFolderID = newSurveyTemplateID;
 
                                                             // This path is built from the new name, so it only
                                                             // resolves after the rename above has succeeded. The
@@ -349,6 +350,7 @@ namespace VelveZo.ViewModels
                                                         if (opstatus)
                                                         {
                                                             updateProgressBar(0, "", Models.LogTypes.Message, "Renamed additional Engineering folder to " + engfolder.folderName, Colors.White);
+                                                            engfolder.PWFolderID = newEngTemplateID;
                                                             // Structures is looked up under the renamed folder.
                                                             // Bridge, culvert and wall folders are only added
                                                             // when it exists.

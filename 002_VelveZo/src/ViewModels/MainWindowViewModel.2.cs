@@ -775,10 +775,9 @@ namespace VelveZo.ViewModels
                                         {
                                             if (fileName.ToUpper() == "SOLRIMEX_SEED2D_INTLFT.DGN")
                                             {
-                                                // Unlike the ProjectWise branch, this uses Add, so
-                                                // "No GCS" is first in the IntlFt list only if its
-                                                // file is enumerated first.
-                                                IntlFtGCSs.Add("No GCS");
+                                                // Inserting it at index 0 keeps "No GCS" first, whatever
+                                                // the enumeration order.
+                                                IntlFtGCSs.Insert(0, "No GCS");
                                             }
                                             else
                                             {

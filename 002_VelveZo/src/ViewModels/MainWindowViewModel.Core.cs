@@ -676,6 +676,7 @@ namespace VelveZo.ViewModels
             string name = isNonPID ? WorkSetName : PID;
             string createdName = name;
             bool success = true;
+            int logStart = _log.Count;
 
             allowCreate = false;
             showProgress = true;
@@ -720,7 +721,10 @@ namespace VelveZo.ViewModels
                 success = false;
             }
 
-            string outcome = (create ? "Creating WorkSet " : "Modifying WorkSet ") + name + (success ? " finished" : " failed");
+            // The other workers log their failure as an error and return.
+            bool errors = _log.Skip(logStart).Any(x => x.Type == LogTypes.Error);
+            string outcome = (create ? "Creating WorkSet " : "Modifying WorkSet ") + name + (!success ? " failed" : errors ? " ended with errors" : " finished");
+            success = success && !errors;
             _log.Add(new Logger { Type = success ? LogTypes.Success : LogTypes.Error, message = outcome, BrushColor = success ? Brushes.Green : Brushes.Red });
             ProgressText = outcome;
             showProgress = false;
