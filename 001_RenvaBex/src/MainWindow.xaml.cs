@@ -78,6 +78,11 @@ namespace RenvaBex
              * Copy table imto new worksheet with labels near column letter of corresponding test
              */
             var path = lbltxtFilePath.Text;
+            if (!File.Exists(path))
+            {
+                MessageBox.Show("Select an existing gINT CSV report first.", MyGlobals.AppName);
+                return;
+            }
             var lines = System.IO.File.ReadAllLines(path);
             var headerLine = new List<string>(lines);
             string headerString = headerLine[0];
@@ -93,9 +98,10 @@ namespace RenvaBex
             //Data[1] contains sample labels
             string number;
             string newNumber = "";
-            // The 19 columns map to sheet columns A through S. Array row 0 is sheet row 1. The
-            // extra 1000 rows leave room for the three label rows each borehole adds under its ID.
-            string[,] newData = new string[Data.Count+1000,19];
+            // The 19 columns map to sheet columns A through S. Array row 0 is sheet row 1. A
+            // borehole takes at most five rows for each of its samples (its ID and three label
+            // rows, then a blank row), so five rows per line leave room for every layout.
+            string[,] newData = new string[Data.Count*5,19];
             //Set sample labels for Data[1]
             for(int samCounter=0;samCounter<19;samCounter++)
             {
@@ -149,9 +155,9 @@ namespace RenvaBex
                     //Itterate through locations
                     for (int locCounter = 1;locCounter<19;locCounter++)
                     {
-                        if(Data[counter2].line[locCounter+6].Substring(0,1) == "")
+                        if(Data[counter2].line[locCounter+6].StartsWith("\""))
                         {
-                            newData[newDataCounter, locCounter] = Data[counter2].line[locCounter + 6].Substring(2, Data[counter2].line[locCounter + 6].Length - 3);
+                            newData[newDataCounter, locCounter] = Data[counter2].line[locCounter + 6].Substring(1, Data[counter2].line[locCounter + 6].Length - 2);
                         }
                         else
                         {
@@ -163,9 +169,9 @@ namespace RenvaBex
                 {
                     for (int locCounter = 1; locCounter < 19; locCounter++)
                     {
-                        if (Data[counter2].line[locCounter + 6].Substring(0, 1) == "")
+                        if (Data[counter2].line[locCounter + 6].StartsWith("\""))
                         {
-                            newData[newDataCounter, locCounter] = Data[counter2].line[locCounter + 6].Substring(2, Data[counter2].line[locCounter + 6].Length - 3);
+                            newData[newDataCounter, locCounter] = Data[counter2].line[locCounter + 6].Substring(1, Data[counter2].line[locCounter + 6].Length - 2);
                         }
                         else
                         {
@@ -177,6 +183,7 @@ namespace RenvaBex
             }
             //Transfer data to XLSX
             Excel.Application excelApp = (Excel.Application)excelConnector.excelConnectorMethods.getActiveExcelAppObject();
+            bool startedExcel = excelApp == null;
             // A running Excel is reused if one is found. Otherwise a new instance is started and
             // given two seconds before a workbook is added.
             if (excelApp == null)
@@ -189,7 +196,7 @@ namespace RenvaBex
 
             // This relies on the new workbook's default sheet being named Sheet1.
             Excel.Worksheet newWorksheet = newWorkbook.Sheets["Sheet1"];
-            newWorksheet.Range["A1:S"+newDataCounter+1].Value = newData;
+            newWorksheet.Range["A1:S" + (Math.Max(newDataCounter, newRowCounter) + 1)].Value = newData;
             newWorksheet.Columns["A:S"].AutoFit();
             newWorksheet.Columns["A"].HorizontalAlignment = -4131;//Excel.XlHAlign.xlHAlignLeft;
             newWorksheet.Columns["B:S"].HorizontalAlignment = -4108;//Excel.XlHAlign.xlHAlignCenter;
@@ -198,9 +205,9 @@ namespace RenvaBex
             // Drops the first and last characters of the title line before putting it in A1.
             string headString = headerString.Substring(1, headerString.Length - 2);
             newWorksheet.Range["A1"].Value = headString;
-            newWorksheet.Range["A1:Z"+newDataCounter+50].Font.Name = "Arial";
-            newWorksheet.Range["A1:Z" + newDataCounter + 50].Font.Size = 10;
-            newWorksheet.Rows["1:" + newDataCounter + 50].RowHeight = 12.75;
+            newWorksheet.Range["A1:Z" + (newDataCounter + 50)].Font.Name = "Arial";
+            newWorksheet.Range["A1:Z" + (newDataCounter + 50)].Font.Size = 10;
+            newWorksheet.Rows["1:" + (newDataCounter + 50)].RowHeight = 12.75;
             // After AutoFit, columns narrower than 6 are widened to 6.
             if(newWorksheet.Columns["A"].ColumnWidth < 6){ newWorksheet.Columns["A"].ColumnWidth = 6; }
             if(newWorksheet.Columns["B"].ColumnWidth < 6){ newWorksheet.Columns["B"].ColumnWidth = 6; }
@@ -237,8 +244,8 @@ namespace RenvaBex
             // Reopening and closing the saved file adds it to Excel's recent file list.
             newWorkbook = excelApp.Workbooks.Open(saveLoc, ReadOnly: false, AddToMru: true);
             newWorkbook.Close();
-            // Excel quits whether it was found running or started here.
-            excelApp.Quit();
+            // Excel quits only when it was started here; a running Excel keeps the user's work open.
+            if (startedExcel) { excelApp.Quit(); }
         } // btnConvert
     }
 }
