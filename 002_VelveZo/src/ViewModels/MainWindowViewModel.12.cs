@@ -187,9 +187,7 @@ namespace VelveZo.ViewModels
                     }
                     catch (Exception ex)
                     {
-                        // The exception detail is not logged; only a fixed message reaches the
-                        // progress log.
-                        updateProgressBar(0,"", LogTypes.Error, "Unknown error accured when creating Connected Project ", Colors.Red);
+                        updateProgressBar(0,"", LogTypes.Error, "Unknown error accured when creating Connected Project \n" + ex.Message, Colors.Red);
                     }
 
                 }

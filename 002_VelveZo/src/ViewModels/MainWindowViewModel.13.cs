@@ -238,11 +238,12 @@ namespace VelveZo.ViewModels
                                                                 {
                                                                     string errorMsg = PWWrappers.aaApi_GetLastErrorDetail();
                                                                     string errorMsg2 = PWWrappers.aaApi_GetLastErrorMessage();
+                                                                    updateProgressBar(0, "", LogTypes.Error, "Failed to create assoc Object for WorkArea, configuration block not linked \n" + errorMsg2 + "; " + errorMsg, System.Windows.Media.Colors.Red);
                                                                 }
                                                             }
                                                             // ReferenceID stays 0 when association creation
-                                                            // fails. In that case linking is skipped silently,
-                                                            // with no warning logged.
+                                                            // fails. In that case linking is skipped, after the
+                                                            // error above is logged.
                                                             if (ReferenceID > 0)
                                                             {
                                                                 bool bResult = PWWrappers.workspace_linkDmsAssocObjToConfBlock(ReferenceID, mBlkID, -3);

@@ -79,6 +79,7 @@ namespace VelveZo.ViewModels
 
                         // The existence check is repeated because the standard template may also
                         // be missing; in that case nothing is created and an error is logged.
+                        bool created = false;
                         if (Directory.Exists(templatepath))
                         {
                             // An existing folder is never merged with the template; it is reported
@@ -87,6 +88,7 @@ namespace VelveZo.ViewModels
                             {
                                 updateProgressBar(0.0, "Creating additional survey folder, " + sf.folderName, LogTypes.Message, "");
                                 Directory.CreateDirectory(cwd + @"\" + sf.folderName);
+                                created = true;
                                 //This will copy any directories and subdirs but no files
                                 foreach (string dirPath in Directory.GetDirectories(templatepath, "*", SearchOption.AllDirectories))
                                 {
@@ -121,20 +123,18 @@ namespace VelveZo.ViewModels
 
                         //ADD SURVEY MASTER
                         string smfile = workSpaceLocation + @"Standards\Survey Files\XXXXXX_SurveyMaster.xlsm";
-                        // This step sits outside the folder checks above, so the workbook is still
-                        // copied into a survey folder that already existed, and a copy is still
-                        // attempted when the template was not found.
-                        if (File.Exists(smfile))
+                        // The workbook goes only into a survey folder made above from its template;
+                        // one that already existed, or was not made, is left as it is.
+                        if (created && File.Exists(smfile))
                         {
                             updateProgressBar(0.0, "Adding Survey master to " + sf.folderName, LogTypes.Message, "");
-                            // File.Copy throws if this workbook already exists or if
-                            // SurveyData\Reports is missing; the catch below then ends the whole
-                            // run, so folders later in both lists are not processed, while folders
-                            // already made stay on disk.
+                            // File.Copy throws if the template has no SurveyData\Reports; the
+                            // catch below then ends the whole run, so folders later in both lists
+                            // are not processed, while folders already made stay on disk.
                             File.Copy(smfile, cwd + @"\" + sf.folderName + @"\SurveyData\Reports\" + pid + "_SurveyMaster.xlsm");
                             updateProgressBar(0.0, "", LogTypes.Message, "Added Survey Master to " + sf.folderName, Colors.White);
                         }
-                        else
+                        else if (created)
                         {
                             updateProgressBar(0.0, "", LogTypes.Error, "Failed to find template Survey Master File!!!. Survey Master not added to " + sf.folderName, Colors.Red);
                         }

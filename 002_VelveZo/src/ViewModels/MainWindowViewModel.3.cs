@@ -35,7 +35,7 @@ namespace VelveZo.ViewModels
             // and is switched to true only after its folder structure checks out.
             List<Models.WorkSetTemplate> templocalworkSetTemplates = new List<Models.WorkSetTemplate>();
 
-            // Any exception from the wrapper calls is swallowed by the empty catch below.
+            // Any exception from the wrapper calls is logged as an error by the catch below.
             // Templates added before the failure are still published, and TemplateSources is still
             // rebuilt.
             try
@@ -353,12 +353,13 @@ namespace VelveZo.ViewModels
                 {
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                updateProgressBar(0, "", Models.LogTypes.Error, "Failed to search for WorkSet templates \n" + ex.Message, System.Windows.Media.Colors.Red);
             }
 
             // The list is published even when the try block failed partway through, so a partial
-            // result can become the current list.
+            // result can become the current list; the error above tells of it.
             this.workSetTemplates = newworkSetTemplates;
 
             // set up the template sources for a project  //
@@ -761,11 +762,12 @@ namespace VelveZo.ViewModels
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                updateProgressBar(0, "", Models.LogTypes.Error, "Failed to search for WorkSet templates \n" + ex.Message, System.Windows.Media.Colors.Red);
             }
 
-            // Published even after a swallowed exception, so a partial list can replace the
+            // Published even after a logged exception, so a partial list can replace the
             // previous one.
             this.workSetTemplates = newworkSetTemplates;
 

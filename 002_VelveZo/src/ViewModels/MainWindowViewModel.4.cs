@@ -143,7 +143,7 @@ namespace VelveZo.ViewModels
                                     }
                                     catch (Exception e)
                                     {
-
+                                        tempCounter = tempCounter + ", " + e.Message;
                                     }
 
                                     // bRslt2 stays false if the copy out fails or throws. In

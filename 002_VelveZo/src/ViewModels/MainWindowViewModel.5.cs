@@ -500,11 +500,9 @@ namespace VelveZo.ViewModels
                                                     else
                                                     {
                                                         // A member with no basemaps link is shown with
-                                                        // "Read" access and can be edited. This changes the
-                                                        // shared object in externalList itself.
-                                                        curExternal.Access = "Read";
-                                                        curExternal.canEditAccess = true;
-                                                        tempExternalList.Add(curExternal);
+                                                        // "Read" access and can be edited, on a copy of
+                                                        // its externalList entry for this folder alone.
+                                                        tempExternalList.Add(new External { memberID = curExternal.memberID, memberType = curExternal.memberType, memberName = curExternal.memberName, displayName = curExternal.displayName, status = curExternal.status, Access = "Read", canEditAccess = true });
                                                     }
 
 

@@ -382,10 +382,9 @@ namespace VelveZo.ViewModels
                                     }
                                 }
                             }
-                            // Freed only when the buffer had rows. An empty buffer is not freed
-                            // here.
-                            PWWrappers.aaApi_DmsDataBufferFree(reschildDataHandle);
                         }
+                        // Freed whether or not the buffer had rows.
+                        PWWrappers.aaApi_DmsDataBufferFree(reschildDataHandle);
                     }
                 }
             }

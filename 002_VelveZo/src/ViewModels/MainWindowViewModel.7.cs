@@ -101,6 +101,7 @@ namespace VelveZo.ViewModels
                                     if (checkuserexit.Access == "Read")
                                     {
                                         accessAllnew = (int)ODOTPWWrappers.PWConstants.AccessControlFlags.Read; // Read only change
+                                        tempList.Add(new ObjectAccessEntry() { workflowId = workflowId, stateId = stateId, memberId = checkuserexit.memberID, memberType = checkuserexit.memberType, accessMask = accessAllnew });
                                     }
                                     else if (checkuserexit.Access == "Read_Write")
                                     {
@@ -165,6 +166,7 @@ namespace VelveZo.ViewModels
                     else
                     {
                         // when total access is nil for mainlist ..nothing changes for entry list
+                        ODOTPWWrappers.PWWrappers.aaApi_DmsDataBufferFree(buffer);
                     }
                     #region Same for Subitem List
                     // The sub-item list is rebuilt in the same way, from its own buffer. The main
@@ -227,6 +229,7 @@ namespace VelveZo.ViewModels
                                         if (checkuserexit.Access == "Read")
                                         {
                                             accessAllnew = (int)ODOTPWWrappers.PWConstants.AccessControlFlags.Read; // Read only change
+                                            tempsubList.Add(new ObjectAccessEntry() { workflowId = workflowId, stateId = stateId, memberId = checkuserexit.memberID, memberType = checkuserexit.memberType, accessMask = accessAllnew });
                                         }
                                         else if (checkuserexit.Access == "Read_Write")
                                         {
@@ -287,11 +290,12 @@ namespace VelveZo.ViewModels
                         else
                         {
                             // when total access is nil for mainlist ..nothing changes for entry list
+                            ODOTPWWrappers.PWWrappers.aaApi_DmsDataBufferFree(subbuffer);
                         }
                     #endregion same for subitem
 
-                    // The apply call is made if either list was rebuilt. Both sets are always
-                    // passed to it.
+                    // The apply call is made if either list was rebuilt, and only the rebuilt sets
+                    // are passed to it, so a list that was not rebuilt stays as it is.
                     if ((mainaccessAll != 0) || (mainsubaccessAll != 0))
                     {
 
@@ -305,6 +309,7 @@ namespace VelveZo.ViewModels
                         accessSettings[1].objectType = (uint)ODOTPWWrappers.PWConstants.PWDocFlags.DM_ACLSUBENTRY;
                         accessSettings[1].entryCount = Convert.ToUInt32(subitemArray.Length);
                         accessSettings[1].entries = objectAccessSubItemEntryList;
+                        accessSettings = accessSettings.Where((x, i) => i == 0 ? mainaccessAll != 0 : mainsubaccessAll != 0).ToArray();
 
                         // Allocate memory for the array of structs
                         IntPtr objectAccessSetList = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(ObjectAccessSet)) * accessSettings.Length);

@@ -951,6 +951,7 @@ namespace VelveZo.ViewModels
                         // The product is run as a separate process, and this method blocks until
                         // it exits. The add-in reports back only through files in the temp folder.
                         p.WaitForExit();
+                        p.Dispose();
 
 
                         if (File.Exists(System.IO.Path.GetTempPath() + "\\initConfigs.txt"))
@@ -970,9 +971,10 @@ namespace VelveZo.ViewModels
                                     // Setting XmlResolver to null keeps the load from fetching any
                                     // external DTD or entity.
                                     docConfig.XmlResolver = null;
-                                    StreamReader sr = new StreamReader(locations[2] + "configuration.xml");
-                                    docConfig.Load(sr);
-                                    sr.Close();
+                                    using (StreamReader sr = new StreamReader(locations[2] + "configuration.xml"))
+                                    {
+                                        docConfig.Load(sr);
+                                    }
 
                                     XmlNode nodeConfigs = docConfig.SelectSingleNode("ArrayOfConfigurationModel");
                                     if (nodeConfigs != null)
@@ -1046,12 +1048,13 @@ namespace VelveZo.ViewModels
                                 p.StartInfo.Arguments = " \"-WSMS_ADDINPATH=" + workSpaceLocation + "Standards\\Applications\\Addins\\\" -WAOHDOTAssociateWorkSetToSeed \"-WR" + configItem + "\" \"-WK" + workName + "\" \"-WW" + projName + "\" -IMETHODTYPECONFIGCHECK";
                                 p.Start();
                                 p.WaitForExit();
+                                p.Dispose();
 
                                 if (File.Exists(System.IO.Path.GetTempPath() + "\\CheckConfig.txt"))
                                 {
                                     string[] strconfigInfo = System.IO.File.ReadAllLines(System.IO.Path.GetTempPath() + "\\CheckConfig.txt");
 
-                                    if (strconfigInfo.Count() > 1)
+                                    if (strconfigInfo.Count() > 3)
                                     {
                                         // A root passes only when line 2 of CheckConfig.txt
                                         // matches workSpaceLocation and line 4 matches the new
@@ -1093,6 +1096,7 @@ namespace VelveZo.ViewModels
                                 p.StartInfo.Arguments = "\"-WSMS_ADDINPATH=" + workSpaceLocation + "Standards\\Applications\\Addins\\\" \"-WR" + goodconfig[0] + "\" \"-WK" + workName + "\" \"-WW" + projName + "\" -WAOHDOTAssociateWorkSetToSeed \"-IPATH" + destinationPath + "\\990-WorkSetStandards\\Seed\\\" -IMETHODTYPERUNASSOCIATE";
                                 p.Start();
                                 p.WaitForExit();
+                                p.Dispose();
 
 
 

@@ -342,8 +342,7 @@ namespace VelveZo.ViewModels
 
                         // The source read from the config is mapped to an index in TemplateSources
                         // by a case-insensitive name match. NotSpecified and Unknown fall back to
-                        // StandardTemplate. A StandardTemplate result leaves
-                        // selectedworkSetTemplateSourceIndex unchanged.
+                        // StandardTemplate.
                         if (modifiedModeWorkSetTemplateSource == worksetTemplateSources.LocalTemplate)
                         {
                             foreach (string item in TemplateSources)
@@ -366,7 +365,7 @@ namespace VelveZo.ViewModels
                                 }
                             }
                         }
-                        else if (modifiedModeWorkSetTemplateSource == worksetTemplateSources.NotSpecified || modifiedModeWorkSetTemplateSource == worksetTemplateSources.Unknown)
+                        else if (modifiedModeWorkSetTemplateSource == worksetTemplateSources.StandardTemplate || modifiedModeWorkSetTemplateSource == worksetTemplateSources.NotSpecified || modifiedModeWorkSetTemplateSource == worksetTemplateSources.Unknown)
                         {
                             foreach (string item in TemplateSources)
                             {
@@ -607,12 +606,9 @@ namespace VelveZo.ViewModels
                                                 else
                                                 {
                                                     // A member with no Basemaps access defaults to
-                                                    // "Read". This assigns to the shared externalList
-                                                    // object itself, so the change is visible to every
-                                                    // survey folder that uses the same External.
-                                                    curExternal.Access = "Read";
-                                                    curExternal.canEditAccess = true;
-                                                    pwMembers.Add(curExternal);
+                                                    // "Read", on a copy of its externalList entry, so
+                                                    // each survey folder edits its own access.
+                                                    pwMembers.Add(new External { memberID = curExternal.memberID, memberType = curExternal.memberType, memberName = curExternal.memberName, displayName = curExternal.displayName, status = curExternal.status, Access = "Read", canEditAccess = true });
                                                 }
                                             }
                                         }

@@ -174,8 +174,8 @@ namespace VelveZo.ViewModels
             catch ( Exception ex )
             {
                 Exception exception = ex;
-                // The message is built but not shown or logged; the caller only sees false.
                 string message = "Unforseen error happened while Setting Project Property Values!\n" + ex.Message.ToString();
+                updateProgressBar(0, "", LogTypes.Error, message, System.Windows.Media.Colors.Red);
                 return false;
             }
         }

@@ -29,7 +29,11 @@ namespace VelveZo.Models.ConnectedProjectClasses
             // The native call writes the relying party identifier into token through the ref
             // parameter.
             bool success = aaApi_GetRelyingPartyIdentifier(cleanDataSource, ref token);
-            
+            if (!success)
+            {
+                System.Diagnostics.Debug.WriteLine("Can't get relying party identifier");
+                return string.Empty;
+            }
             // Passing true requests the token for that relying party and returns it as decoded XML
             // text.
             return GetWebOrDIToken(true, token);
@@ -37,11 +41,10 @@ namespace VelveZo.Models.ConnectedProjectClasses
 
         /// <summary>
         /// These static fields are shared by all calls. Each public method replaces m_connectClient
-        /// with a new instance.
+        /// with a new instance. The token itself is kept per call.
         /// </summary>
         private static ConnectClientAPI_MSIL m_connectClient;
         private static string m_btsUrl;
-        private static string m_serializedToken;
         public static string GetCONNECTEDContextServiceURL()
         {
             try
@@ -156,6 +159,7 @@ namespace VelveZo.Models.ConnectedProjectClasses
 
         public static string GetWebOrDIToken(bool bUseRelyingParty, string sRelyingParty)
         {
+            string serializedToken;
             try
             {
                 // Gets the ConnectClient Manager
@@ -190,23 +194,26 @@ namespace VelveZo.Models.ConnectedProjectClasses
             try
             {
                 
-                // When the client is not logged in, no token is requested, and the next step works
-                // on whatever m_serializedToken already holds.
+                // When the client is not logged in, no token is requested and the call fails.
                 if (m_connectClient.IsLoggedIn())
                 {
                     if(bUseRelyingParty)
                     {
-                        m_serializedToken = m_connectClient.GetSerializedDelegateSecurityToken(sRelyingParty);
+                        serializedToken = m_connectClient.GetSerializedDelegateSecurityToken(sRelyingParty);
                         
                     } else
                     {
-                        m_serializedToken = m_connectClient.GetSerializedDelegateSecurityToken(m_btsUrl);
+                        serializedToken = m_connectClient.GetSerializedDelegateSecurityToken(m_btsUrl);
                     }
                     
-                    if (string.IsNullOrEmpty(m_serializedToken))
+                    if (string.IsNullOrEmpty(serializedToken))
                     {
                         throw new Exception("Could not retrieve token");
                     }
+                }
+                else
+                {
+                    throw new Exception("Not logged in");
                 }
                
             }
@@ -226,7 +233,7 @@ namespace VelveZo.Models.ConnectedProjectClasses
                 // The service returns the token as base64 of UTF-8 XML. Parsing it here only
                 // checks that a default handler can read it. Bad base64 or bad XML throws into the
                 // catch, and the method returns empty.
-                using (XmlReader reader = XmlReader.Create(new StringReader(Encoding.UTF8.GetString(Convert.FromBase64String(m_serializedToken)))))
+                using (XmlReader reader = XmlReader.Create(new StringReader(Encoding.UTF8.GetString(Convert.FromBase64String(serializedToken)))))
                 {
                     if (athCollection.CanReadToken(reader))
                     {
@@ -250,10 +257,10 @@ namespace VelveZo.Models.ConnectedProjectClasses
             // string exactly as received.
             if (bUseRelyingParty)
             {
-                return Encoding.UTF8.GetString(Convert.FromBase64String(m_serializedToken));
+                return Encoding.UTF8.GetString(Convert.FromBase64String(serializedToken));
             }
 
-            return m_serializedToken;
+            return serializedToken;
 
 
         }

@@ -57,7 +57,7 @@ namespace VelveZo.Models.ConnectedProjectClasses
                 {
                     string BearerTokenPost = response.Result.Content.ReadAsStringAsync().Result;
                 }
-
+                httpClient.Dispose();
 
             }
             // after I import all the connections, the get connection list shows up as List Items with ids
@@ -92,6 +92,7 @@ namespace VelveZo.Models.ConnectedProjectClasses
                         request = new HttpRequestMessage(HttpMethod.Post, ConnectionWebLinkPrimaryURL);
                         response = httpClient.SendAsync(request).Result;
                     }
+                    httpClient.Dispose();
                 }
             }
         }
