@@ -7,8 +7,6 @@ using System.Windows;
 using Microsoft.Win32;
 using Excel = Microsoft.Office.Interop.Excel;
 using System.Runtime.InteropServices;
-using System.Reflection;
-using System.Reflection.Emit;
 using System.Threading;
 
 namespace RenvaBex
@@ -83,15 +81,14 @@ namespace RenvaBex
                 MessageBox.Show("Select an existing gINT CSV report first.", MyGlobals.AppName);
                 return;
             }
-            var lines = System.IO.File.ReadAllLines(path);
-            var headerLine = new List<string>(lines);
-            string headerString = headerLine[0];
+            var lines = File.ReadAllLines(path);
+            string headerString = lines[0];
             //Begin reading file and organizing lines
             var Data = new List<csvData>();
-            for(int x =1;x<headerLine.Count;x++)
+            for(int x =1;x<lines.Length;x++)
             {
                 var csvRow = new csvData();
-                csvRow.line = headerLine[x].Split(new char[] { ',' }).ToList();
+                csvRow.line = lines[x].Split(new char[] { ',' }).ToList();
                 Data.Add(csvRow);
             }
             //Data contains the lines of interest
@@ -118,9 +115,9 @@ namespace RenvaBex
 
             // Borehole rows start at Data[2]. A hole is treated as new only when its ID differs
             // from the previous row's, so each hole's rows must be contiguous.
-            for (int counter2 = 2; counter2 < Data.Count; counter2++)
+            for (int dataCounter = 2; dataCounter < Data.Count; dataCounter++)
             {
-                number = (Data[counter2].line[0]);
+                number = Data[dataCounter].line[0];
                 //Check for dup HOLE ID
                 if (number!= newNumber)
                 {
@@ -137,31 +134,30 @@ namespace RenvaBex
                     {
                         newDataCounter = newRowCounter + 1;
                     }
-                    newNumber = Data[counter2].line[0];
-                    var station = Data[counter2].line[1];
-                    var comma = ",";
-                    var offset = Data[counter2].line[4];
-                    var latitude = Data[counter2].line[5];
-                    var longitude = Data[counter2].line[6];
+                    newNumber = number;
+                    var station = Data[dataCounter].line[1];
+                    var offset = Data[dataCounter].line[4];
+                    var latitude = Data[dataCounter].line[5];
+                    var longitude = Data[dataCounter].line[6];
                     //Set location data
                     //HOLE ID, Sta. comma place, direction, delineation, file location, lat, lon
                     newData[newDataCounter, 0] = newNumber;
                     // Column A of the next three rows holds the station with offset, the latitude
                     // and the longitude.
-                    newData[newDataCounter+1,0] = "STA. " + station + comma + " " + offset;
+                    newData[newDataCounter+1,0] = "STA. " + station + ", " + offset;
                     newData[newDataCounter + 2, 0] = "LATITUDE = " + latitude;
                     newData[newDataCounter + 3, 0] = "LONGITUDE = " + longitude;
                     newRowCounter = newDataCounter + 4;
                     //Itterate through locations
                     for (int locCounter = 1;locCounter<19;locCounter++)
                     {
-                        if(Data[counter2].line[locCounter+6].StartsWith("\""))
+                        if(Data[dataCounter].line[locCounter+6].StartsWith("\""))
                         {
-                            newData[newDataCounter, locCounter] = Data[counter2].line[locCounter + 6].Substring(1, Data[counter2].line[locCounter + 6].Length - 2);
+                            newData[newDataCounter, locCounter] = Data[dataCounter].line[locCounter + 6].Substring(1, Data[dataCounter].line[locCounter + 6].Length - 2);
                         }
                         else
                         {
-                            newData[newDataCounter, locCounter] = Data[counter2].line[locCounter + 6];
+                            newData[newDataCounter, locCounter] = Data[dataCounter].line[locCounter + 6];
                         }
                     } 
                 }
@@ -169,13 +165,13 @@ namespace RenvaBex
                 {
                     for (int locCounter = 1; locCounter < 19; locCounter++)
                     {
-                        if (Data[counter2].line[locCounter + 6].StartsWith("\""))
+                        if (Data[dataCounter].line[locCounter + 6].StartsWith("\""))
                         {
-                            newData[newDataCounter, locCounter] = Data[counter2].line[locCounter + 6].Substring(1, Data[counter2].line[locCounter + 6].Length - 2);
+                            newData[newDataCounter, locCounter] = Data[dataCounter].line[locCounter + 6].Substring(1, Data[dataCounter].line[locCounter + 6].Length - 2);
                         }
                         else
                         {
-                            newData[newDataCounter, locCounter] = Data[counter2].line[locCounter + 6];
+                            newData[newDataCounter, locCounter] = Data[dataCounter].line[locCounter + 6];
                         }
                     }
                 }
@@ -189,7 +185,7 @@ namespace RenvaBex
             if (excelApp == null)
             {
                 excelApp = (Excel.Application)Activator.CreateInstance(Type.GetTypeFromProgID(MyGlobals.ExcelprogID));
-                System.Threading.Thread.Sleep(2000);
+                Thread.Sleep(2000);
             }
             Excel.Workbook newWorkbook = excelApp.Workbooks.Add(MyGlobals.misValue);
             excelApp.Visible = true;
@@ -198,9 +194,9 @@ namespace RenvaBex
             Excel.Worksheet newWorksheet = newWorkbook.Sheets["Sheet1"];
             newWorksheet.Range["A1:S" + (Math.Max(newDataCounter, newRowCounter) + 1)].Value = newData;
             newWorksheet.Columns["A:S"].AutoFit();
-            newWorksheet.Columns["A"].HorizontalAlignment = -4131;//Excel.XlHAlign.xlHAlignLeft;
-            newWorksheet.Columns["B:S"].HorizontalAlignment = -4108;//Excel.XlHAlign.xlHAlignCenter;
-            newWorksheet.Columns["A:S"].VerticalAlignment = -4108;//Excel.XlVAlign.xlVAlignCenter;
+            newWorksheet.Columns["A"].HorizontalAlignment = Excel.XlHAlign.xlHAlignLeft;
+            newWorksheet.Columns["B:S"].HorizontalAlignment = Excel.XlHAlign.xlHAlignCenter;
+            newWorksheet.Columns["A:S"].VerticalAlignment = Excel.XlVAlign.xlVAlignCenter;
 
             // Drops the first and last characters of the title line before putting it in A1.
             string headString = headerString.Substring(1, headerString.Length - 2);

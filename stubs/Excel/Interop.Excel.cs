@@ -6,6 +6,10 @@ using System.IO;
 
 namespace Microsoft.Office.Interop.Excel
 {
+    public enum XlHAlign { xlHAlignCenter = -4108, xlHAlignLeft = -4131 }
+
+    public enum XlVAlign { xlVAlignCenter = -4108 }
+
     public enum XlTextParsingType { xlDelimited = 1, xlFixedWidth = 2 }
 
     public enum XlTextQualifier { xlTextQualifierDoubleQuote = 1, xlTextQualifierNone = -4142, xlTextQualifierSingleQuote = 2 }
