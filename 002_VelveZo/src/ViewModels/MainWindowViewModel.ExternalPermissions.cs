@@ -283,7 +283,7 @@ namespace VelveZo.ViewModels
             char delim = '\\';
             // Builds the full backslash path of the folder, so the Roadway template folders can be
             // looked up by name beneath it.
-            var pathFound = PWWrappers.aaApi_GetProjectNamePath2(FolderID, false, delim, bufPid, (int)1024);
+            var pathFound = PWWrappers.aaApi_GetProjectNamePath2(FolderID, false, delim, bufPid, 1024);
             
             // An ID of 0 or less means the template folder was not found. The matching copy branch
             // is then skipped.
